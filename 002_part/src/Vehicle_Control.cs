@@ -394,8 +394,8 @@ public class Vehicle_Control : MonoBehaviour {
 		}
 		if (pedal == 0) park_pedal = true;
 		// Set rotational and move rpm gear mode rpms
-		cur_speed = (wheel_rl.rpm + wheel_rr.rpm + wheel_fl.rpm + wheel_fr.rpm) / 240 * 2 * 3.14f * wheel_rl.radius * 3.6f;
-		cur_rpm = (wheel_rl.rpm + wheel_rr.rpm + wheel_fl.rpm + wheel_fr.rpm) / 4 * gear[cur_gear]*low_engage;
+		cur_speed = (wheel_rl.Rpm + wheel_rr.Rpm + wheel_fl.Rpm + wheel_fr.Rpm) / 240 * 2 * 3.14f * wheel_rl.radius * 3.6f;
+		cur_rpm = (wheel_rl.Rpm + wheel_rr.Rpm + wheel_fl.Rpm + wheel_fr.Rpm) / 4 * gear[cur_gear]*low_engage;
 		
 		if (cur_rpm > 0 && cur_gear == 6) cur_rpm = 1000;
 		if (cur_rpm < 0 && cur_gear == 6) cur_rpm = -cur_rpm;
@@ -437,13 +437,13 @@ public class Vehicle_Control : MonoBehaviour {
 		}
 		
 		// Vrati prave brzdici kolo do pohybu
-		if (Mathf.Abs(wheel_rl.rpm) < 1) wheel_rl.rpm = Mathf.Sign(wheel_rl.rpm);
-		if (Mathf.Abs(wheel_rr.rpm) < 1) wheel_rr.rpm = Mathf.Sign(wheel_rr.rpm);
-		if (Mathf.Abs(wheel_fl.rpm) < 1) wheel_fl.rpm = Mathf.Sign(wheel_fl.rpm);
-		if (Mathf.Abs(wheel_fr.rpm) < 1) wheel_fr.rpm = Mathf.Sign(wheel_fr.rpm);
+		if (Mathf.Abs(wheel_rl.Rpm) < 1) wheel_rl.Rpm = Mathf.Sign(wheel_rl.Rpm);
+		if (Mathf.Abs(wheel_rr.Rpm) < 1) wheel_rr.Rpm = Mathf.Sign(wheel_rr.Rpm);
+		if (Mathf.Abs(wheel_fl.Rpm) < 1) wheel_fl.Rpm = Mathf.Sign(wheel_fl.Rpm);
+		if (Mathf.Abs(wheel_fr.Rpm) < 1) wheel_fr.Rpm = Mathf.Sign(wheel_fr.Rpm);
 		
 		if (cur_speed > 10)
-			rear_power = (wheel_fl.rpm + wheel_fr.rpm) / (wheel_rl.rpm + wheel_rr.rpm);
+			rear_power = (wheel_fl.Rpm + wheel_fr.Rpm) / (wheel_rl.Rpm + wheel_rr.Rpm);
 		else
 			rear_power = 2*(wheel_rl.weight + wheel_rr.weight) / (wheel_rl.weight+wheel_rr.weight+wheel_fl.weight+wheel_fr.weight);
 		if (rear_power < 0.1f) rear_power = 0.1f;
@@ -454,7 +454,7 @@ public class Vehicle_Control : MonoBehaviour {
 		// LSD
 		if (rear_lock==true) {
 			if (cur_speed > 10) {
-				pow_rl = 4 * Mathf.Pow(wheel_rr.rpm, 4) / Mathf.Pow(wheel_rl.rpm + wheel_rr.rpm, 4);
+				pow_rl = 4 * Mathf.Pow(wheel_rr.Rpm, 4) / Mathf.Pow(wheel_rl.Rpm + wheel_rr.Rpm, 4);
 				if (pow_rl > 0.5f) pow_rl = 0.5f;
 				pow_rr = 0.5f - pow_rl;
 			}
@@ -463,7 +463,7 @@ public class Vehicle_Control : MonoBehaviour {
 				pow_rr = 0.5f - pow_rl;
 			}
 			
-			if (wheel_rl.rpm > wheel_rr.rpm) wheel_rl.rpm = wheel_rr.rpm; else wheel_rr.rpm = wheel_rl.rpm;
+			if (wheel_rl.Rpm > wheel_rr.Rpm) wheel_rl.Rpm = wheel_rr.Rpm; else wheel_rr.Rpm = wheel_rl.Rpm;
 		}
 		
 		// TraDiff
@@ -488,7 +488,7 @@ public class Vehicle_Control : MonoBehaviour {
 		
 		if (front_lock==true) {
 			if (cur_speed > 10) {
-				pow_fl = 4 * Mathf.Pow(wheel_fr.rpm, 4) / Mathf.Pow(wheel_fl.rpm + wheel_fr.rpm, 4);
+				pow_fl = 4 * Mathf.Pow(wheel_fr.Rpm, 4) / Mathf.Pow(wheel_fl.Rpm + wheel_fr.Rpm, 4);
 				if (pow_fl > 0.5f) pow_fl = 0.5f;
 				pow_fr = 0.5f - pow_fl;
 			}
@@ -497,7 +497,7 @@ public class Vehicle_Control : MonoBehaviour {
 				pow_fr = 0.5f - pow_fl;
 			}
 			
-			if (wheel_fl.rpm > wheel_fr.rpm) wheel_fl.rpm = wheel_fr.rpm; else wheel_fr.rpm = wheel_fl.rpm;
+			if (wheel_fl.Rpm > wheel_fr.Rpm) wheel_fl.Rpm = wheel_fr.Rpm; else wheel_fr.Rpm = wheel_fl.Rpm;
 		}
 		
 		// TraDiff

@@ -427,7 +427,7 @@ public class Wheel_Collider : MonoBehaviour
 			}
 			else
 			{
-				Vehicle_Control.car.GetComponent<Rigidbody>().AddForceAtPosition((0f - transform.forward) * (traction - traction_used), transform.position);
+				Vehicle_Control.car.GetComponent<Rigidbody>().AddForceAtPosition((-transform.forward) * (traction - traction_used), transform.position);
 			}
 		}
 		else
