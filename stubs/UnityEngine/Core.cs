@@ -48,6 +48,7 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
 		public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
+		public T[] GetComponents<T>() where T : Component => components.OfType<T>().ToArray();
 
 		// By name, as the engine finds a component by its type's name (or a base type's).
 		public Component GetComponent(string type) => components.FirstOrDefault(c =>

@@ -27,6 +27,7 @@ namespace UnityEngine
 			}
 			objects.Clear();
 			Physics.Clear();
+			GUI.drawn.Clear();
 			name = scene;
 			pending = null;
 			building = true;
