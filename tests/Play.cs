@@ -17,6 +17,7 @@ static class Play
 		Input.held.Clear();
 		Input.acceleration = Vector3.zero;
 		Vehicle_Control.rotat = 1;
+		Vehicle_Control.air_time = 0;
 		MenuManager.cur_car = 1;
 		if (seed != null)
 		{

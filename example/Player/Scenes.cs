@@ -200,7 +200,7 @@ public static class Scenes
 		var body = Box(car, new Vector3(0, AxleHeight + 0.6f, 0), new Vector3(1.6f, 0.8f, 4.2f));
 		var control = Off(car.AddComponent<Vehicle_Control>());
 		control.car_id = id;
-		control.gear = new[] { 14f, 9, 6.5f, 5, 4, 3.2f, 14, 14 };
+		control.gear = new[] { 20f, 13, 9.5f, 7.5f, 6, 5, 20, 20 };
 		control.gear_nr = 7;
 		control.power = Power[id];
 		control.max_rpm = MaxRpm[id];
