@@ -46,7 +46,7 @@ public class GameTests
 		Run("key DownArrow 400");
 		Assert.True(Vehicle_Control.cur_gear == 6 && control.reverse_left.enabled && !control.brake_left.enabled);
 		Assert.True(Vector3.Dot(car.GetComponent<Rigidbody>().velocity, Front(car)) < -1);
-		Run("key UpArrow 100");
+		Run("key UpArrow 250");
 		float heading = car.eulerAngles.y;
 		Run("key LeftArrow 50");
 		Assert.True(Turned(heading, car.eulerAngles.y) < -10);

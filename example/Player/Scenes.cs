@@ -157,7 +157,7 @@ public static class Scenes
 	}
 
 	// Stock power and top revolutions of each car id (1-5); upgrades raise them in Vehicle_Control.
-	static readonly int[] Power = { 0, 250, 350, 650, 170, 900 };
+	static readonly int[] Power = { 0, 250, 350, 450, 170, 900 };
 	static readonly float[] MaxRpm = { 0, 6000, 6500, 6000, 6000, 7000 };
 
 	static void Game()
@@ -221,7 +221,8 @@ public static class Scenes
 			collider.lateral_grip = 0.04f;
 			collider.longitudional_grip = 1;
 			collider.col = body;
-			collider.wheel_weight = 1;
+			// The wheel's spin takes up what the drive pushes beyond the grip, scaled down by this.
+			collider.wheel_weight = 2;
 			SetField(control, name, collider);
 		}
 		foreach (string light in new[] { "brake_left", "brake_right", "reverse_left", "reverse_right" })
