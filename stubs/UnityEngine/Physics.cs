@@ -14,7 +14,7 @@ namespace UnityEngine
 		public float mass = 1;
 		public Vector3 velocity;
 		public Vector3 centerOfMass;
-		public Vector3 angularVelocity; internal Vector3 force, torque, velocityChange, angularChange;
+		internal Vector3 angularVelocity, force, torque, velocityChange, angularChange;
 		bool kinematic;
 
 		// A body made kinematic stops; the scripts place it by hand while it is.
