@@ -106,7 +106,7 @@ public static class Scenes
 	}
 
 	// The velocity changes the wheels push are scaled by their loads, so the loads add up to the
-	// body's mass (1) at rest, half the spring's reach, and stay below 2 when fully compressed.
+	// body's mass (1) at rest with each spring at half travel, and stay below 2 fully compressed.
 	static float Spring(int id) => id == 5 ? 4.9f * 4 / 6 : 4.9f;
 	const float Damper = 500;
 
@@ -221,7 +221,7 @@ public static class Scenes
 			collider.lateral_grip = 0.04f;
 			collider.longitudional_grip = 1;
 			collider.col = body;
-			// The wheel's spin takes up what the drive pushes beyond the grip, scaled down by this.
+			// A wheel's spin changes by force / (radius * wheel_weight * 9.81) each step.
 			collider.wheel_weight = 2;
 			SetField(control, name, collider);
 		}
@@ -231,7 +231,7 @@ public static class Scenes
 			lamp.enabled = false;
 			SetField(control, light, lamp);
 		}
-				control.engine_sound = Off(Obj(n + "_engine_sound", Vector3.zero, car.transform).AddComponent<AudioSource>());
+		control.engine_sound = Off(Obj(n + "_engine_sound", Vector3.zero, car.transform).AddComponent<AudioSource>());
 		var checkpoint = car.AddComponent<Checkpoint>();
 		checkpoint.direction_arrow = Obj(n + "_arrow", new Vector3(0, 2, 0), car.transform).transform;
 		Obj(n + "_arrow_mesh", Vector3.zero, checkpoint.direction_arrow).AddComponent<MeshRenderer>();

@@ -33,7 +33,8 @@ namespace UnityEngine
 			if (kinematic) return;
 			Vector3 arm = Vector3.Cross(position - worldCenterOfMass, f);
 			if (mode == ForceMode.Force) { force += f; torque += arm; }
-			// A velocity change ignores the mass, as the engine documents.
+			// A velocity change ignores the mass, as the engine documents; it turns the body as the
+			// impulse of that change times the mass would.
 			else { velocityChange += f; angularChange += arm * (mass / inertia); }
 		}
 
@@ -42,6 +43,7 @@ namespace UnityEngine
 			if (!kinematic)
 			{
 				velocity += (force / mass + Physics.gravity) * dt + velocityChange;
+				// The engine's default angular drag, 0.05.
 				angularVelocity = (angularVelocity + torque * (dt / inertia) + angularChange) * (1 - 0.05f * dt);
 				Vector3 center = worldCenterOfMass + velocity * dt;
 				float turn = angularVelocity.magnitude * dt * Mathf.Rad2Deg;
