@@ -358,3 +358,36 @@ public class VehicleRuleTests
 		Assert.All(Wheels, w => Assert.True(w.brake < Car.brake));
 	}
 }
+
+public class TutorialRuleTests
+{
+	static Wheel_Collider[] Wheels => new[] { Car.wheel_fl, Car.wheel_fr, Car.wheel_rl, Car.wheel_rr };
+
+	static void Step(float revs, float rearSlip)
+	{
+		foreach (Wheel_Collider w in Wheels) w.Rpm = w.move_rpm = revs;
+		Car.wheel_rl.longitudional_slip = rearSlip;
+		Vehicle_Control.cur_gear = 0;
+		UnityEngine.Input.held.Add(UnityEngine.KeyCode.UpArrow);
+		Car.FixedUpdate();
+		UnityEngine.Input.held.Clear();
+	}
+
+	[Fact]
+	public void SpeedFallingUnderThrottleShowsTheSecondDialogAndAStarvedWheelTheFourth()
+	{
+		Game(() => Global.tutorial = 3);
+		for (int i = 0; i < 10; i++) Step(60 - i, 0);
+		Assert.True(Global.show_tutorial);
+		Run("frames 1");
+		Assert.True(Y("tutorial_dialog2") == 0 && Time.timeScale == 0);
+
+		Game(() => Global.tutorial = 1);
+		for (int i = 0; i < 9; i++) Step(10, 10);
+		Assert.False(Global.show_tutorial);
+		Step(10, 10);
+		Assert.True(Global.show_tutorial);
+		Run("frames 1");
+		Assert.True(Y("tutorial_dialog4") == 0 && Time.timeScale == 0);
+	}
+}
