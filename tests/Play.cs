@@ -18,6 +18,7 @@ static class Play
 		Input.acceleration = Vector3.zero;
 		Vehicle_Control.rotat = 1;
 		Vehicle_Control.air_time = 0;
+		Vehicle_Control.pedal = 0;
 		MenuManager.cur_car = 1;
 		if (seed != null)
 		{

@@ -73,15 +73,15 @@ public static class Player
 	// A UI button calls that public method on the scene's scripts, as NGUI buttons call their targets.
 	static void Button(string method)
 	{
-		var targets = Scene.objects.SelectMany(o => o.GetComponents<MonoBehaviour>())
+		var (target, button) = Scene.objects.SelectMany(o => o.GetComponents<MonoBehaviour>())
 			.Select(b => (b, m: b.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.Instance, Type.EmptyTypes)))
-			.Where(t => t.m != null && t.m.DeclaringType != typeof(object)).ToList();
-		if (targets.Count == 0)
+			.FirstOrDefault(t => t.m != null && t.m.DeclaringType != typeof(object));
+		if (button == null)
 		{
 			Console.WriteLine($"no button or command '{method}'");
 			return;
 		}
-		foreach (var (b, m) in targets.Take(1)) m.Invoke(b, null);
+		button.Invoke(target, null);
 		Scene.Frame();
 	}
 
