@@ -116,8 +116,18 @@ namespace UnityEngine
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 		static readonly Dictionary<Rigidbody, HashSet<Collider>> inside = new Dictionary<Rigidbody, HashSet<Collider>>();
 
-		static IEnumerable<T> All<T>() where T : Component =>
+		static List<Collider> colliders;
+		static int collidersFrame = -1;
+
+		static List<T> All<T>() where T : Component =>
 			Scene.objects.SelectMany(o => o.components.OfType<T>()).ToList();
+
+		// The scene's colliders, gathered once a frame for its many rays.
+		static List<Collider> Colliders()
+		{
+			if (collidersFrame != Scene.frame) (colliders, collidersFrame) = (All<Collider>(), Scene.frame);
+			return colliders;
+		}
 
 		// Solid boxes only: triggers, and a box that holds the ray's origin, are passed through.
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance)
@@ -125,7 +135,7 @@ namespace UnityEngine
 			hit = default;
 			direction = direction.normalized;
 			float best = maxDistance;
-			foreach (Collider c in All<Collider>())
+			foreach (Collider c in Colliders())
 			{
 				if (c.isTrigger || c.Contains(origin) || !c.Ray(origin, direction, out float t) || t > best) continue;
 				best = t;
@@ -139,7 +149,7 @@ namespace UnityEngine
 
 		internal static void Step(float dt)
 		{
-			List<Collider> triggers = All<Collider>().Where(c => c.isTrigger).ToList();
+			List<Collider> triggers = Colliders().Where(c => c.isTrigger).ToList();
 			foreach (Rigidbody body in All<Rigidbody>())
 			{
 				body.Step(dt);
@@ -153,7 +163,11 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void Clear() => inside.Clear();
+		internal static void Clear()
+		{
+			inside.Clear();
+			collidersFrame = -1;
+		}
 		static Transform root(this Transform t) => t.parent == null ? t : t.parent.root();
 	}
 }

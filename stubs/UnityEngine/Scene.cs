@@ -16,6 +16,7 @@ namespace UnityEngine
 		public static string name = "", pending;
 		public static int frame;
 		static bool building;
+		static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 
 		// Statics live on, as in the engine; the objects of the old scene go missing.
 		public static void Load(string scene)
@@ -78,8 +79,10 @@ namespace UnityEngine
 		public static void Send(Behaviour target, string message, params object[] args)
 		{
 			if (building) return;
-			MethodInfo method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-				.FirstOrDefault(m => m.Name == message && m.GetParameters().Length == args.Length);
+			var key = (target.GetType(), message, args.Length);
+			if (!methods.TryGetValue(key, out MethodInfo method))
+				methods[key] = method = key.Item1.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+					.FirstOrDefault(m => m.Name == message && m.GetParameters().Length == args.Length);
 			try { method?.Invoke(target, args); }
 			catch (TargetInvocationException e)
 			{
