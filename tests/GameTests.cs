@@ -269,16 +269,21 @@ public class GameTests
 	{
 		Game();
 		Transform car = Vehicle_Control.car;
-		car.GetComponent<Rigidbody>().isKinematic = true;
+		var body = car.GetComponent<Rigidbody>();
 		float Alpha(string wall) => Get<MeshRenderer>(wall).material.color.a;
+		float[] Alphas() => new[] { Alpha("wall1"), Alpha("wall2"), Alpha("wall3"), Alpha("wall4") }.Select(a => (float)Math.Round(a, 2)).ToArray();
 		Run("frames 1");
-		Assert.Equal(new float[] { 0, 0, 0, 0 }, new[] { Alpha("wall1"), Alpha("wall2"), Alpha("wall3"), Alpha("wall4") });
-		car.position = new Vector3(-2620, 40, 4780);
-		Run("frames 1");
-		Assert.Equal(new[] { 0, 0, 0.4f, 0.4f }, new[] { Alpha("wall1"), Alpha("wall2"), Alpha("wall3"), Alpha("wall4") }.Select(a => (float)Math.Round(a, 3)));
-		car.position = new Vector3(-200, 40, 200);
-		Run("frames 1");
-		Assert.Equal(new[] { 0.4f, 0.4f, 0, 0 }, new[] { Alpha("wall1"), Alpha("wall2"), Alpha("wall3"), Alpha("wall4") }.Select(a => (float)Math.Round(a, 3)));
+		Assert.Equal(new float[] { 0, 0, 0, 0 }, Alphas());
+		Assert.False(body.isKinematic);
+		// Each wall is fully in 250 past the line where it starts to fade; the car stands there on the ground.
+		foreach (var (spot, alphas) in new[] { (new Vector3(-2770, 40, 4930), new float[] { 0, 0, 1, 1 }), (new Vector3(-50, 40, 50), new float[] { 1, 1, 0, 0 }) })
+		{
+			car.position = spot;
+			body.velocity = Vector3.zero;
+			Run("frames 50");
+			Assert.InRange(car.position.y, 39.5f, 40.5f);
+			Assert.Equal(alphas, Alphas());
+		}
 	}
 
 	[Fact]

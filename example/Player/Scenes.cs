@@ -165,7 +165,7 @@ public static class Scenes
 		made.Clear();
 		Obj("global", Vector3.zero).AddComponent<Global>();
 		Camera();
-		Box(Obj("ground", new Vector3(Spawn.x, Ground, Spawn.z)), new Vector3(0, -1, 0), new Vector3(2000, 2, 2000));
+		Box(Obj("ground", new Vector3(-1400, Ground, 2500)), new Vector3(0, -1, 0), new Vector3(3200, 2, 5400));
 		var lockers = Obj("lockers", Vector3.zero).AddComponent<Lockers>();
 		for (int i = 0; i < 5; i++) SetField(lockers, "car" + (i + 1), GameCar(i + 1, CarIds[i]));
 		for (int r = 0; r < 20; r++)
