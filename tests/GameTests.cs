@@ -258,7 +258,7 @@ public class GameTests
 		MenuManager.completed_levels[19] = 1;
 		Run("frames 1");
 		Assert.Equal("1110000", Settings[3]);
-		foreach (Wheel_Collider wheel in new[] { Car.wheel_fl, Car.wheel_fr, Car.wheel_rl, Car.wheel_rr }) wheel.Rpm = 3200;
+		foreach (Wheel_Collider wheel in Wheels) wheel.Rpm = 3200;
 		Car.FixedUpdate();
 		Assert.Equal("1111000", Settings[3]);
 		Assert.Equal(1, Printed("games service: report progress 100 of achievement achievement_1"));
@@ -308,8 +308,6 @@ public class GameTests
 
 public class VehicleRuleTests
 {
-	static Wheel_Collider[] Wheels => new[] { Car.wheel_fl, Car.wheel_fr, Car.wheel_rl, Car.wheel_rr };
-
 	[Fact]
 	public void TheOpenDifferentialFeedsTheSlippingWheelAndTheLockerSplitsByLoad()
 	{
@@ -366,8 +364,6 @@ public class VehicleRuleTests
 
 public class TutorialRuleTests
 {
-	static Wheel_Collider[] Wheels => new[] { Car.wheel_fl, Car.wheel_fr, Car.wheel_rl, Car.wheel_rr };
-
 	static void Step(float revs, float rearSlip)
 	{
 		foreach (Wheel_Collider w in Wheels) w.Rpm = w.move_rpm = revs;

@@ -11,7 +11,7 @@ static class Play
 	// With a seed, the first start's settings are changed by it and saved before the scene starts.
 	public static void Start(string scene, Action seed = null)
 	{
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "player-" + Path.GetRandomFileName());
+		NewDataFolder();
 		Console.SetOut(Output = new StringWriter());
 		Time.timeScale = 1;
 		Input.held.Clear();
@@ -30,6 +30,8 @@ static class Play
 		Player.Start(scene);
 	}
 
+	public static string NewDataFolder() => Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "player-" + Path.GetRandomFileName());
+
 	// The driving world after the tutorial.
 	public static void Game(Action seed = null) => Start("game", () => { Global.tutorial = 0; seed?.Invoke(); });
 
@@ -46,4 +48,5 @@ static class Play
 	public static bool Drawn(string item) => GUI.drawn.Contains(item);
 	public static int Printed(string line) => Output.ToString().Split('\n').Count(l => l.Trim() == line);
 	public static Vehicle_Control Car => Vehicle_Control.car.GetComponent<Vehicle_Control>();
+	public static Wheel_Collider[] Wheels => new[] { Car.wheel_fl, Car.wheel_fr, Car.wheel_rl, Car.wheel_rr };
 }

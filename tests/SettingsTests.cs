@@ -1,19 +1,13 @@
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // The game keeps its state in statics, as the engine does, so tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public class SettingsTests
 {
-	static string NewDataFolder()
-	{
-		string dir = Path.Combine(Path.GetTempPath(), "settings-" + Path.GetRandomFileName());
-		Application.persistentDataPath = dir;
-		return dir;
-	}
-
 	[Fact]
 	public void WhatSaveSetWritesLoadSettingsReadsBack()
 	{
