@@ -155,7 +155,8 @@ namespace UnityEngine
 				body.Step(dt);
 				if (!inside.TryGetValue(body, out var was)) inside[body] = was = new HashSet<Collider>();
 				Vector3 p = body.transform.position;
-				foreach (Collider c in triggers.Where(c => c.transform.root() != body.transform.root()))
+				Transform own = body.transform.root();
+				foreach (Collider c in triggers.Where(c => c.transform.root() != own))
 				{
 					if (!c.Contains(p)) { was.Remove(c); continue; }
 					if (was.Add(c)) Scene.Send(body.gameObject, "OnTriggerEnter", c);
