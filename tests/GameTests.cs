@@ -50,6 +50,13 @@ public class GameTests
 		float heading = car.eulerAngles.y;
 		Run("key LeftArrow 50");
 		Assert.True(Turned(heading, car.eulerAngles.y) < -10);
+		Game();
+		car = Vehicle_Control.car;
+		float y = car.position.y;
+		heading = car.eulerAngles.y;
+		Run("toggle_rear_diff", "toggle_front_diff", "tilt 0.5 0", "key UpArrow 400");
+		Assert.True(Math.Abs(Turned(heading, car.eulerAngles.y)) > 10);
+		Assert.InRange(car.position.y, y - 0.5f, y + 0.5f);
 	}
 
 	[Fact]

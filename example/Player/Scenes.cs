@@ -217,8 +217,8 @@ public static class Scenes
 			collider.suspension_start = 0.25f;
 			collider.suspension_distance = 0.5f;
 			collider.radius = 0.4f;
-			// A velocity change each step: 0.04 of the load is a grip of about two g.
-			collider.lateral_grip = 0.04f;
+			// A velocity change each step: 0.025 of the load is a grip of about 1.25 g.
+			collider.lateral_grip = 0.025f;
 			collider.longitudional_grip = 1;
 			collider.col = body;
 			// A wheel's spin changes by force / (radius * wheel_weight * 9.81) each step.
