@@ -149,15 +149,16 @@ namespace UnityEngine
 
 		internal static void Step(float dt)
 		{
-			List<Collider> triggers = Colliders().Where(c => c.isTrigger).ToList();
+			var triggers = Colliders().Where(c => c.isTrigger).Select(c => (collider: c, root: c.transform.root())).ToList();
 			foreach (Rigidbody body in All<Rigidbody>())
 			{
 				body.Step(dt);
 				if (!inside.TryGetValue(body, out var was)) inside[body] = was = new HashSet<Collider>();
 				Vector3 p = body.transform.position;
 				Transform own = body.transform.root();
-				foreach (Collider c in triggers.Where(c => c.transform.root() != own))
+				foreach (var (c, root) in triggers)
 				{
+					if (root == own) continue;
 					if (!c.Contains(p)) { was.Remove(c); continue; }
 					if (was.Add(c)) Scene.Send(body.gameObject, "OnTriggerEnter", c);
 				}
