@@ -43,7 +43,7 @@ public class Vehicle_Control : MonoBehaviour {
 	public Vector3 acceleration = new Vector3(0f, 0f, 0f);
 
 	public static Vector3 cam_pos = new Vector3(0f, 0f, 0f);
-	public static int cam_dist = 0;
+	public static float cam_dist = 0;
 	public static float cam_height = 0;
 	public static int touched_move = -1;
 
@@ -135,7 +135,7 @@ public class Vehicle_Control : MonoBehaviour {
 		}
 		
 		if (car_id == 1) {
-			cam_dist = (int) pre_tach_ver;
+			cam_dist = pre_tach_ver;
 			cam_height = 1.5f;
 			car.GetComponent<Rigidbody>().centerOfMass = new Vector3(0f, 0.7f, -0.8f);
 			susp_dist = 0.55f;
@@ -163,7 +163,7 @@ public class Vehicle_Control : MonoBehaviour {
 		}
 
 		if (car_id == 3) {
-			cam_dist = (int) camera_muscle;
+			cam_dist = camera_muscle;
 			cam_height = 2.5f;
 			car.GetComponent<Rigidbody>().centerOfMass = new Vector3(0f, 1.2f, -1.2f);
 			susp_dist = 0.45f;
@@ -191,7 +191,7 @@ public class Vehicle_Control : MonoBehaviour {
 		}
 
 		if (car_id == 5) {
-			cam_dist = (int) camera_race;
+			cam_dist = camera_race;
 			cam_height = 3f;
 			car.GetComponent<Rigidbody>().centerOfMass = new Vector3(0.01f, 1.05f, -1f);
 			susp_dist = 0.7f;
