@@ -135,27 +135,22 @@ public class Wheel_Collider : MonoBehaviour
 	{
 		// Clears local pitch and roll, applies steering yaw from angle and pins local x and z to
 		// their Start values, so only local y is free to move before the ground placement below.
-		int num = 0;
 		Vector3 localEulerAngles = transform.localEulerAngles;
-		localEulerAngles.x = num;
+		localEulerAngles.x = 0;
 		transform.localEulerAngles = localEulerAngles;
-		int num2 = 0;
-		Vector3 localEulerAngles2 = transform.localEulerAngles;
-		localEulerAngles2.z = num2;
-		transform.localEulerAngles = localEulerAngles2;
-		float num3 = angle;
-		Vector3 localEulerAngles3 = transform.localEulerAngles;
-		localEulerAngles3.y = num3;
-		transform.localEulerAngles = localEulerAngles3;
+		localEulerAngles = transform.localEulerAngles;
+		localEulerAngles.z = 0;
+		transform.localEulerAngles = localEulerAngles;
+		localEulerAngles = transform.localEulerAngles;
+		localEulerAngles.y = angle;
+		transform.localEulerAngles = localEulerAngles;
 		rot.y = angle;
-		float num4 = pos_x;
 		Vector3 localPosition = transform.localPosition;
-		localPosition.x = num4;
+		localPosition.x = pos_x;
 		transform.localPosition = localPosition;
-		float num5 = pos_z;
-		Vector3 localPosition2 = transform.localPosition;
-		localPosition2.z = num5;
-		transform.localPosition = localPosition2;
+		localPosition = transform.localPosition;
+		localPosition.z = pos_z;
+		transform.localPosition = localPosition;
 		// Vertical travel since the previous step, in local units; the damper force below uses it
 		// directly, not divided by the step time.
 		move_y = transform.localPosition.y - prev_y;
@@ -174,43 +169,40 @@ public class Wheel_Collider : MonoBehaviour
 		}
 		else
 		{
-			float num6 = suspension_start - suspension_distance;
-			Vector3 localPosition3 = transform.localPosition;
-			localPosition3.y = num6;
-			transform.localPosition = localPosition3;
+			localPosition = transform.localPosition;
+			localPosition.y = suspension_start - suspension_distance;
+			transform.localPosition = localPosition;
 		}
 		// Sweeps rays of length radius at 5 to 85 degrees, both forward and back from straight
-		// down, and keeps the signed sine of the nearest hit in num8. num7 starts at 100, above
-		// any hit distance, so the first hit always counts.
-		float num7 = 100f;
-		float num8 = 0;
+		// down, and keeps the signed sine of the nearest hit in hit_sin. hit_distance starts at
+		// 100, above any hit distance, so the first hit always counts.
+		float hit_distance = 100f;
+		float hit_sin = 0;
 		for (int i = 5; i < 90; i += 5)
 		{
-			float num9 = Mathf.Sin(i * ((float)Math.PI / 180f));
-			float num10 = Mathf.Cos(i * ((float)Math.PI / 180f));
-			if (Physics.Raycast(transform.position, transform.TransformDirection(0, 0f - num10, num9), out hit, radius) && !(Vector3.Distance(transform.position, hit.point) >= num7))
+			float sin = Mathf.Sin(i * Mathf.Deg2Rad);
+			float cos = Mathf.Cos(i * Mathf.Deg2Rad);
+			if (Physics.Raycast(transform.position, transform.TransformDirection(0, -cos, sin), out hit, radius) && !(Vector3.Distance(transform.position, hit.point) >= hit_distance))
 			{
-				num7 = Vector3.Distance(transform.position, hit.point);
-				num8 = num9;
+				hit_distance = Vector3.Distance(transform.position, hit.point);
+				hit_sin = sin;
 			}
-			if (Physics.Raycast(transform.position, transform.TransformDirection(0, 0f - num10, 0f - num9), out hit, radius) && !(Vector3.Distance(transform.position, hit.point) >= num7))
+			if (Physics.Raycast(transform.position, transform.TransformDirection(0, -cos, -sin), out hit, radius) && !(Vector3.Distance(transform.position, hit.point) >= hit_distance))
 			{
-				num7 = Vector3.Distance(transform.position, hit.point);
-				num8 = 0f - num9;
+				hit_distance = Vector3.Distance(transform.position, hit.point);
+				hit_sin = -sin;
 			}
 		}
 		// When the sweep found a hit, the ray is cast again at that angle and the wheel is raised
 		// so that its circle clears the hit point, with local offset y plus sqrt(r² − z²).
-		if (num8 != 0f)
+		if (hit_sin != 0f)
 		{
-			float num9 = num8;
-			float num10 = Mathf.Sqrt(1f - num9 * num9);
-			Physics.Raycast(transform.position, transform.TransformDirection(0, 0f - num10, num9), out hit, radius);
-			Vector3 vector = transform.InverseTransformPoint(hit.point);
-			float num11 = transform.localPosition.y + (vector.y + Mathf.Sqrt(radius * radius - vector.z * vector.z));
-			Vector3 localPosition4 = transform.localPosition;
-			localPosition4.y = num11;
-			transform.localPosition = localPosition4;
+			float cos = Mathf.Sqrt(1f - hit_sin * hit_sin);
+			Physics.Raycast(transform.position, transform.TransformDirection(0, -cos, hit_sin), out hit, radius);
+			Vector3 local_hit = transform.InverseTransformPoint(hit.point);
+			localPosition = transform.localPosition;
+			localPosition.y = transform.localPosition.y + (local_hit.y + Mathf.Sqrt(radius * radius - local_hit.z * local_hit.z));
+			transform.localPosition = localPosition;
 		}
 		// suspension_state is how far the wheel sits below suspension_start. It is clamped to
 		// 0..suspension_distance, and the position is moved back when it falls outside.
@@ -218,18 +210,16 @@ public class Wheel_Collider : MonoBehaviour
 		if (!(suspension_state <= suspension_distance))
 		{
 			suspension_state = suspension_distance;
-			float num12 = suspension_start - suspension_state;
-			Vector3 localPosition5 = transform.localPosition;
-			localPosition5.y = num12;
-			transform.localPosition = localPosition5;
+			localPosition = transform.localPosition;
+			localPosition.y = suspension_start - suspension_state;
+			transform.localPosition = localPosition;
 		}
 		if (!(suspension_state >= 0))
 		{
 			suspension_state = 0;
-			float num13 = suspension_start;
-			Vector3 localPosition6 = transform.localPosition;
-			localPosition6.y = num13;
-			transform.localPosition = localPosition6;
+			localPosition = transform.localPosition;
+			localPosition.y = suspension_start;
+			transform.localPosition = localPosition;
 			gameObject.GetComponent<Collider>().isTrigger = false;
 		}
 		// Load grows linearly toward the top stop. For example, spring 9810, distance 0.2 and
@@ -248,7 +238,7 @@ public class Wheel_Collider : MonoBehaviour
 		prev_pos = transform.position;
 		// Spin that matches the ground speed, as −v/(2πr)·60. For example, v.z = −6.28 and r = 0.5
 		// give about 120.
-		move_rpm = (0f - velocity.z) * 60f / (6.28f * radius);
+		move_rpm = -velocity.z * 60f / (6.28f * radius);
 		// The spring and damper only push while the wheel is more than 1e-5 from full droop.
 		if (!(suspension_distance - suspension_state <= 1E-05f))
 		{
@@ -302,19 +292,19 @@ public class Wheel_Collider : MonoBehaviour
 		// lateral_slip).
 		if (!(lateral_slip > 1f))
 		{
-			Vehicle_Control.car.GetComponent<Rigidbody>().AddForceAtPosition((0f - velocity.x) * weight * right, transform.position, ForceMode.VelocityChange);
-			float num14 = Mathf.Sin(Vehicle_Control.car.eulerAngles.z * ((float)Math.PI / 180f)) * weight * 9.81f;
-			if (!(num14 <= traction * (1f - lateral_slip)))
+			Vehicle_Control.car.GetComponent<Rigidbody>().AddForceAtPosition(-velocity.x * weight * right, transform.position, ForceMode.VelocityChange);
+			float roll_force = Mathf.Sin(Vehicle_Control.car.eulerAngles.z * Mathf.Deg2Rad) * weight * 9.81f;
+			if (!(roll_force <= traction * (1f - lateral_slip)))
 			{
-				num14 = traction * (1f - lateral_slip);
+				roll_force = traction * (1f - lateral_slip);
 			}
-			Vehicle_Control.car.GetComponent<Rigidbody>().AddForceAtPosition(right * num14, transform.position);
+			Vehicle_Control.car.GetComponent<Rigidbody>().AddForceAtPosition(right * roll_force, transform.position);
 		}
 		else
 		{
 			// When sliding, the sideways correction is limited to traction and opposes the
 			// direction of the slide.
-			Vehicle_Control.car.GetComponent<Rigidbody>().AddForceAtPosition((0f - Mathf.Sign(velocity.x)) * traction * right, transform.position, ForceMode.VelocityChange);
+			Vehicle_Control.car.GetComponent<Rigidbody>().AddForceAtPosition(-Mathf.Sign(velocity.x) * traction * right, transform.position, ForceMode.VelocityChange);
 		}
 		traction = Mathf.Abs(longitudional_grip * weight * 9.81f / slip_ratio);
 		long_traction = traction;
@@ -326,7 +316,7 @@ public class Wheel_Collider : MonoBehaviour
 		// already taken from the unflipped value.
 		if (Vehicle_Control.cur_car == 4)
 		{
-			velocity.z = 0f - velocity.z;
+			velocity.z = -velocity.z;
 		}
 		// Counts how much lengthwise grip brake or drive uses this step; the rest pulls Rpm toward
 		// move_rpm at the end.
@@ -342,20 +332,20 @@ public class Wheel_Collider : MonoBehaviour
 			}
 			if (!(weight >= 1f) && !(Rpm >= 0f))
 			{
-				Rpm += brake / (float)wheel_weight;
+				Rpm += brake / wheel_weight;
 			}
 			if (!(weight >= 1f) && !(Rpm <= 0f))
 			{
-				Rpm -= brake / (float)wheel_weight;
+				Rpm -= brake / wheel_weight;
 			}
 			longitudional_slip = Mathf.Abs(brake / traction);
 			// When the slope share of gravity plus a speed term stay below both the brake and the
 			// grip, the wheel holds the car: forward speed is cancelled and slope gravity is
 			// countered.
-			if (!(Mathf.Abs(Mathf.Sin(Vehicle_Control.car.eulerAngles.x * ((float)Math.PI / 180f)) * weight * 9.81f) + Mathf.Abs(velocity.z * weight * 20f) >= brake) && !(Mathf.Abs(Mathf.Sin(Vehicle_Control.car.eulerAngles.x * ((float)Math.PI / 180f)) * weight * 9.81f) + Mathf.Abs(velocity.z * weight * 20f) >= traction))
+			if (!(Mathf.Abs(Mathf.Sin(Vehicle_Control.car.eulerAngles.x * Mathf.Deg2Rad) * weight * 9.81f) + Mathf.Abs(velocity.z * weight * 20f) >= brake) && !(Mathf.Abs(Mathf.Sin(Vehicle_Control.car.eulerAngles.x * Mathf.Deg2Rad) * weight * 9.81f) + Mathf.Abs(velocity.z * weight * 20f) >= traction))
 			{
-				Vehicle_Control.car.GetComponent<Rigidbody>().AddForceAtPosition((0f - velocity.z) * weight * transform.forward, transform.position, ForceMode.VelocityChange);
-				Vehicle_Control.car.GetComponent<Rigidbody>().AddForceAtPosition((0f - Mathf.Sin(Vehicle_Control.car.eulerAngles.x * ((float)Math.PI / 180f))) * weight * 9.81f * transform.forward, transform.position);
+				Vehicle_Control.car.GetComponent<Rigidbody>().AddForceAtPosition(-velocity.z * weight * transform.forward, transform.position, ForceMode.VelocityChange);
+				Vehicle_Control.car.GetComponent<Rigidbody>().AddForceAtPosition(-Mathf.Sin(Vehicle_Control.car.eulerAngles.x * Mathf.Deg2Rad) * weight * 9.81f * transform.forward, transform.position);
 			}
 			else if (!(longitudional_slip > 1f))
 			{
@@ -370,12 +360,12 @@ public class Wheel_Collider : MonoBehaviour
 				// slip of 5 the excess brake winds Rpm down, or sets it to 0 when the step would
 				// overshoot; otherwise the grip spins Rpm along.
 				traction_used = traction;
-				Vehicle_Control.car.GetComponent<Rigidbody>().AddForceAtPosition(transform.forward * traction * Mathf.Sign(0f - velocity.z), transform.position);
+				Vehicle_Control.car.GetComponent<Rigidbody>().AddForceAtPosition(transform.forward * traction * Mathf.Sign(-velocity.z), transform.position);
 				if (!(longitudional_slip <= 5f))
 				{
-					if (!(Mathf.Abs((brake - traction) / radius / (float)wheel_weight / 9.81f / 10f) >= Mathf.Abs(Rpm)))
+					if (!(Mathf.Abs((brake - traction) / radius / wheel_weight / 9.81f / 10f) >= Mathf.Abs(Rpm)))
 					{
-						Rpm -= (brake - traction) / radius / (float)wheel_weight / 9.81f / 10f * Mathf.Sign(0f - velocity.z);
+						Rpm -= (brake - traction) / radius / wheel_weight / 9.81f / 10f * Mathf.Sign(-velocity.z);
 					}
 					else
 					{
@@ -384,7 +374,7 @@ public class Wheel_Collider : MonoBehaviour
 				}
 				else
 				{
-					Rpm += traction / radius / (float)wheel_weight / 9.81f / 10f * Mathf.Sign(0f - velocity.z);
+					Rpm += traction / radius / wheel_weight / 9.81f / 10f * Mathf.Sign(-velocity.z);
 				}
 			}
 		}
@@ -413,26 +403,26 @@ public class Wheel_Collider : MonoBehaviour
 				// about 10.2 per step.
 				Vehicle_Control.car.GetComponent<Rigidbody>().AddForceAtPosition(transform.forward * traction * Mathf.Sign(power), transform.position);
 				traction_used = traction;
-				Rpm -= (power - traction * Mathf.Sign(power)) * 1f / radius / (float)wheel_weight / 9.81f;
+				Rpm -= (power - traction * Mathf.Sign(power)) / radius / wheel_weight / 9.81f;
 			}
 		}
 		// Unused grip pulls Rpm toward move_rpm. If it would overshoot, Rpm snaps to move_rpm;
 		// otherwise the opposite force goes into the car, so wheel and car trade momentum.
 		if (!(Rpm <= move_rpm))
 		{
-			Rpm -= (traction - traction_used) * 1f / radius / (float)wheel_weight / 9.81f;
+			Rpm -= (traction - traction_used) / radius / wheel_weight / 9.81f;
 			if (!(Rpm >= move_rpm))
 			{
 				Rpm = move_rpm;
 			}
 			else
 			{
-				Vehicle_Control.car.GetComponent<Rigidbody>().AddForceAtPosition((-transform.forward) * (traction - traction_used), transform.position);
+				Vehicle_Control.car.GetComponent<Rigidbody>().AddForceAtPosition(-transform.forward * (traction - traction_used), transform.position);
 			}
 		}
 		else
 		{
-			Rpm += (traction - traction_used) * 1f / radius / (float)wheel_weight / 9.81f;
+			Rpm += (traction - traction_used) / radius / wheel_weight / 9.81f;
 			if (!(Rpm <= move_rpm))
 			{
 				Rpm = move_rpm;
