@@ -29,14 +29,14 @@ public class Vehicle_Show : MonoBehaviour
 
 	public virtual void OnDisable()
 	{
-		((Wheel_Show)wheel_fl.GetComponent(typeof(Wheel_Show))).enabled = false;
-		((Wheel_Show)wheel_fr.GetComponent(typeof(Wheel_Show))).enabled = false;
-		((Wheel_Show)wheel_rl.GetComponent(typeof(Wheel_Show))).enabled = false;
-		((Wheel_Show)wheel_rr.GetComponent(typeof(Wheel_Show))).enabled = false;
+		wheel_fl.GetComponent<Wheel_Show>().enabled = false;
+		wheel_fr.GetComponent<Wheel_Show>().enabled = false;
+		wheel_rl.GetComponent<Wheel_Show>().enabled = false;
+		wheel_rr.GetComponent<Wheel_Show>().enabled = false;
 		if (CarId == 5)
 		{
-			((Wheel_Show)wheel_rl2.GetComponent(typeof(Wheel_Show))).enabled = false;
-			((Wheel_Show)wheel_rr2.GetComponent(typeof(Wheel_Show))).enabled = false;
+			wheel_rl2.GetComponent<Wheel_Show>().enabled = false;
+			wheel_rr2.GetComponent<Wheel_Show>().enabled = false;
 		}
 	}
 
@@ -45,14 +45,14 @@ public class Vehicle_Show : MonoBehaviour
 		// Must be set before any Wheel_Show steps, because the wheels push their forces into this
 		// body; with several enabled cars the last one enabled wins.
 		CarTransform = transform;
-		((Wheel_Show)wheel_fl.GetComponent(typeof(Wheel_Show))).enabled = true;
-		((Wheel_Show)wheel_fr.GetComponent(typeof(Wheel_Show))).enabled = true;
-		((Wheel_Show)wheel_rl.GetComponent(typeof(Wheel_Show))).enabled = true;
-		((Wheel_Show)wheel_rr.GetComponent(typeof(Wheel_Show))).enabled = true;
+		wheel_fl.GetComponent<Wheel_Show>().enabled = true;
+		wheel_fr.GetComponent<Wheel_Show>().enabled = true;
+		wheel_rl.GetComponent<Wheel_Show>().enabled = true;
+		wheel_rr.GetComponent<Wheel_Show>().enabled = true;
 		if (CarId == 5)
 		{
-			((Wheel_Show)wheel_rl2.GetComponent(typeof(Wheel_Show))).enabled = true;
-			((Wheel_Show)wheel_rr2.GetComponent(typeof(Wheel_Show))).enabled = true;
+			wheel_rl2.GetComponent<Wheel_Show>().enabled = true;
+			wheel_rr2.GetComponent<Wheel_Show>().enabled = true;
 		}
 		CarTransform.GetComponent<Rigidbody>().centerOfMass = new Vector3(0, 0.8f, 0);
 		// CarId 4 replaces the default centre of mass just set above.

@@ -55,26 +55,21 @@ public class Wheel_Show : MonoBehaviour
 
 	public virtual void FixedUpdate()
 	{
-		int num = 0;
 		Vector3 localEulerAngles = transform.localEulerAngles;
-		localEulerAngles.x = num;
+		localEulerAngles.x = 0;
 		transform.localEulerAngles = localEulerAngles;
-		int num2 = 0;
-		Vector3 localEulerAngles2 = transform.localEulerAngles;
-		localEulerAngles2.z = num2;
-		transform.localEulerAngles = localEulerAngles2;
-		int num3 = 0;
-		Vector3 localEulerAngles3 = transform.localEulerAngles;
-		localEulerAngles3.y = num3;
-		transform.localEulerAngles = localEulerAngles3;
-		float num4 = pos_x;
+		localEulerAngles = transform.localEulerAngles;
+		localEulerAngles.z = 0;
+		transform.localEulerAngles = localEulerAngles;
+		localEulerAngles = transform.localEulerAngles;
+		localEulerAngles.y = 0;
+		transform.localEulerAngles = localEulerAngles;
 		Vector3 localPosition = transform.localPosition;
-		localPosition.x = num4;
+		localPosition.x = pos_x;
 		transform.localPosition = localPosition;
-		float num5 = pos_z;
-		Vector3 localPosition2 = transform.localPosition;
-		localPosition2.z = num5;
-		transform.localPosition = localPosition2;
+		localPosition = transform.localPosition;
+		localPosition.z = pos_z;
+		transform.localPosition = localPosition;
 		move_y = transform.localPosition.y - prev_y;
 		prev_y = transform.localPosition.y;
 		// Ray length is the radius plus the travel still left before full droop, scaled. For
@@ -85,28 +80,25 @@ public class Wheel_Show : MonoBehaviour
 		}
 		else
 		{
-			float num6 = suspension_start - suspension_distance;
-			Vector3 localPosition3 = transform.localPosition;
-			localPosition3.y = num6;
-			transform.localPosition = localPosition3;
+			localPosition = transform.localPosition;
+			localPosition.y = suspension_start - suspension_distance;
+			transform.localPosition = localPosition;
 		}
 		// Clamped to 0..suspension_distance, with the wheel moved back to the limit it crossed.
 		suspension_state = suspension_start - transform.localPosition.y;
 		if (!(suspension_state <= suspension_distance))
 		{
 			suspension_state = suspension_distance;
-			float num7 = suspension_start - suspension_state;
-			Vector3 localPosition4 = transform.localPosition;
-			localPosition4.y = num7;
-			transform.localPosition = localPosition4;
+			localPosition = transform.localPosition;
+			localPosition.y = suspension_start - suspension_state;
+			transform.localPosition = localPosition;
 		}
 		if (!(suspension_state >= 0))
 		{
 			suspension_state = 0;
-			float num8 = suspension_start;
-			Vector3 localPosition5 = transform.localPosition;
-			localPosition5.y = num8;
-			transform.localPosition = localPosition5;
+			localPosition = transform.localPosition;
+			localPosition.y = suspension_start;
+			transform.localPosition = localPosition;
 		}
 		// Load is largest at the top stop and zero at full droop; the tiny non-zero value stands
 		// in for zero, as in Wheel_Collider.
