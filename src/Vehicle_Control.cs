@@ -37,8 +37,8 @@ public class Vehicle_Control : MonoBehaviour {
 	public static Vector3 velocity = new Vector3(0f, 0f, 0f);
 	public static Vector3 prev_velocity = new Vector3(0f, 0f, 0f);
 	public static float low_engage = 1f;
-	public static float weight_ratio = new float();
-	public static float angle_col = new float();
+	public static float weight_ratio;
+	public static float angle_col;
 	public Vector3 last_velocity = new Vector3(0f, 0f, 0f);
 	public Vector3 acceleration = new Vector3(0f, 0f, 0f);
 
@@ -98,18 +98,11 @@ public class Vehicle_Control : MonoBehaviour {
 	// SOUND STUFF
 	public AudioSource engine_sound;
 	public void Start () {
-		bool sound_test = true;
-		float pre_tach_ver = 6.5f;
-		float camera_sports = 8f;
-		float camera_muscle = 8.75f;
-		float pre_tach_hor = 6f;
-		float camera_race = 10.5f;
-		
 		touch_info[0,0] = -1;
 		touch_info[1,0] = -1;
 		touch_info[2,0] = -1;
 		
-		if (MenuManager.sound_state == sound_test) { engine_sound.enabled = true; }
+		if (MenuManager.sound_state) { engine_sound.enabled = true; }
 
 		speed_last = 0;
 		speed_refresh = -1;
@@ -125,17 +118,17 @@ public class Vehicle_Control : MonoBehaviour {
 		camera_angle = new Vector3(15, 180, 0);
 		Camera.main.transform.localEulerAngles = new Vector3(15, 180, 0);
 		// Aktivace kol
-		((Wheel_Collider) wheel_fl.GetComponent(typeof(Wheel_Collider))).enabled = true;
-		((Wheel_Collider) wheel_fr.GetComponent(typeof(Wheel_Collider))).enabled = true;
-		((Wheel_Collider) wheel_rl.GetComponent(typeof(Wheel_Collider))).enabled = true;
-		((Wheel_Collider) wheel_rr.GetComponent(typeof(Wheel_Collider))).enabled = true;
+		wheel_fl.GetComponent<Wheel_Collider>().enabled = true;
+		wheel_fr.GetComponent<Wheel_Collider>().enabled = true;
+		wheel_rl.GetComponent<Wheel_Collider>().enabled = true;
+		wheel_rr.GetComponent<Wheel_Collider>().enabled = true;
 		if (car_id == 5) { 
-			((Wheel_Collider) wheel_rl2.GetComponent(typeof(Wheel_Collider))).enabled = true;
-			((Wheel_Collider) wheel_rr2.GetComponent(typeof(Wheel_Collider))).enabled = true;
+			wheel_rl2.GetComponent<Wheel_Collider>().enabled = true;
+			wheel_rr2.GetComponent<Wheel_Collider>().enabled = true;
 		}
 		
 		if (car_id == 1) {
-			cam_dist = pre_tach_ver;
+			cam_dist = 6.5f;
 			cam_height = 1.5f;
 			car.GetComponent<Rigidbody>().centerOfMass = new Vector3(0f, 0.7f, -0.8f);
 			susp_dist = 0.55f;
@@ -149,7 +142,7 @@ public class Vehicle_Control : MonoBehaviour {
 		}
 
 		if (car_id == 2) {
-			cam_dist = (int) camera_sports;
+			cam_dist = 8f;
 			cam_height = 2.5f;
 			car.GetComponent<Rigidbody>().centerOfMass = new Vector3(-0.0435065f, 0.9f, -1f);
 			susp_dist = 0.65f;
@@ -163,7 +156,7 @@ public class Vehicle_Control : MonoBehaviour {
 		}
 
 		if (car_id == 3) {
-			cam_dist = camera_muscle;
+			cam_dist = 8.75f;
 			cam_height = 2.5f;
 			car.GetComponent<Rigidbody>().centerOfMass = new Vector3(0f, 1.2f, -1.2f);
 			susp_dist = 0.45f;
@@ -177,7 +170,7 @@ public class Vehicle_Control : MonoBehaviour {
 		}
 
 		if (car_id == 4) {
-			cam_dist = (int) pre_tach_hor;
+			cam_dist = 6f;
 			cam_height = 2f;
 			car.GetComponent<Rigidbody>().centerOfMass = new Vector3(-0.1468506f, 0.65f, -0.5f);
 			susp_dist = 0.5f;
@@ -191,7 +184,7 @@ public class Vehicle_Control : MonoBehaviour {
 		}
 
 		if (car_id == 5) {
-			cam_dist = camera_race;
+			cam_dist = 10.5f;
 			cam_height = 3f;
 			car.GetComponent<Rigidbody>().centerOfMass = new Vector3(0.01f, 1.05f, -1f);
 			susp_dist = 0.7f;
@@ -225,72 +218,53 @@ public class Vehicle_Control : MonoBehaviour {
 
 		Camera.main.transform.localPosition = cam_pos;
 
-		float accel_hor_pos = 425f * Screen.width / Screen.height - 212.5f;
+		Vector3 position = ui_speedometer.localPosition;
+		position.x = 425f * Screen.width / Screen.height - 212.5f;
+		ui_speedometer.localPosition = position;
 
-		Vector3 test13 = (((Transform) ui_speedometer.transform).localPosition);
-		test13.x = accel_hor_pos;
-		((Transform) ui_speedometer.transform).localPosition = test13;
-
-		float accel_hor_pos2 = -425f * Screen.width / Screen.height + 212.5f;
-
-		Vector3 test7 = (((Transform) ui_tachometer.transform).localPosition);
-		test7.x = accel_hor_pos2;
-		((Transform) ui_tachometer.transform).localPosition = test7;
+		position = ui_tachometer.localPosition;
+		position.x = -425f * Screen.width / Screen.height + 212.5f;
+		ui_tachometer.localPosition = position;
 		
-		float pre_tach_width = Screen.height * 0.5f;
+		Rect inset = ui_tach.pixelInset;
+		inset.width = Screen.height * 0.5f;
+		ui_tach.pixelInset = inset;
 		
-		Rect test1 = ui_tach.pixelInset;
-		test1.width = pre_tach_width;
-		ui_tach.pixelInset = test1;
+		inset = ui_tach.pixelInset;
+		inset.height = Screen.height * 0.5f;
+		ui_tach.pixelInset = inset;
 		
-		float pre_tach_height = Screen.height * 0.5f;
+		inset = ui_gyro_main.pixelInset;
+		inset.width = Screen.height * 0.3f;
+		ui_gyro_main.pixelInset = inset;
 		
-		Rect test2 = ui_tach.pixelInset;
-		test2.height = pre_tach_height;
-		ui_tach.pixelInset = test2;
+		inset = ui_gyro_main.pixelInset;
+		inset.height = Screen.height * 0.3f;
+		ui_gyro_main.pixelInset = inset;
 		
-		float tach_width = Screen.height * 0.3f;
+		inset = ui_gyro_main.pixelInset;
+		inset.x = Screen.height * 0.1f;
+		ui_gyro_main.pixelInset = inset;
 		
-		Rect test3 = ui_gyro_main.pixelInset;
-		test3.width = tach_width;
-		ui_gyro_main.pixelInset = test3;
-		
-		float tach_height = Screen.height * 0.3f;
-		
-		Rect test4 = ui_gyro_main.pixelInset;
-		test4.height = tach_height;
-		ui_gyro_main.pixelInset = test4;
-		
-		float tach_hor = Screen.height * 0.1f;
-		
-		Rect test5 = ui_gyro_main.pixelInset;
-		test5.x = tach_hor;
-		ui_gyro_main.pixelInset = test5;
-		
-		float tach_ver = Screen.height * 0.1f;
-		
-		Rect test6 = ui_gyro_main.pixelInset;
-		test6.y = tach_ver;
-		ui_gyro_main.pixelInset = test6;
+		inset = ui_gyro_main.pixelInset;
+		inset.y = Screen.height * 0.1f;
+		ui_gyro_main.pixelInset = inset;
 		
 	}
 	
 	// Main loop
 	public void Update () {
-		bool sound_test = true;
-		if (Time.timeScale == 0 && engine_sound.isPlaying == sound_test) {
+		if (Time.timeScale == 0 && engine_sound.isPlaying) {
 			engine_sound.Pause();
 		}
-		if (Time.timeScale == 1 && engine_sound.isPlaying == false && MenuManager.sound_state == sound_test) {
+		if (Time.timeScale == 1 && engine_sound.isPlaying == false && MenuManager.sound_state) {
 			engine_sound.Play();
 		}
 	}
 	
 	// Main physics loop
 	public void FixedUpdate () {
-		bool tut_test = true;
-		
-		if (Checkpoint.show_arrow == tut_test && Time.timeScale == 1)
+		if (Checkpoint.show_arrow && Time.timeScale == 1)
 			Global.level_time += Time.fixedDeltaTime;
 		
 		vert_angle = car.eulerAngles.z;
@@ -308,9 +282,9 @@ public class Vehicle_Control : MonoBehaviour {
 		if (hor_alpha < 0) { hor_alpha = 0; hor_blink = -hor_blink; }
 		if (Mathf.Abs(vert_angle) < 30) hor_alpha = 1;
 		
-		Vector3 test8 = (ui_gyro_hor.eulerAngles);
-		test8.z = vert_angle;
-		ui_gyro_hor.eulerAngles = test8;
+		Vector3 gyro_angles = ui_gyro_hor.eulerAngles;
+		gyro_angles.z = vert_angle;
+		ui_gyro_hor.eulerAngles = gyro_angles;
 		
 		angle_col = Mathf.Abs(vert_angle)/30f;
 		if (angle_col > 1) angle_col = 1;
@@ -333,11 +307,9 @@ public class Vehicle_Control : MonoBehaviour {
 		if (vert_alpha < 0) { vert_alpha = 0; vert_blink = -vert_blink; }
 		if (Mathf.Abs(vert_angle) < 30) vert_alpha = 1;
 		
-		float ui_gyro_vert_pos = 175 + vert_angle*1.5f;
-		
-		Vector3 test9 = (ui_gyro_vert.localPosition);
-		test9.y = ui_gyro_vert_pos;
-		ui_gyro_vert.localPosition = test9;
+		Vector3 gyro_position = ui_gyro_vert.localPosition;
+		gyro_position.y = 175 + vert_angle*1.5f;
+		ui_gyro_vert.localPosition = gyro_position;
 		
 		angle_col = Mathf.Abs(vert_angle)/30f;
 		if (angle_col > 1) angle_col = 1;
@@ -612,7 +584,7 @@ public class Vehicle_Control : MonoBehaviour {
 		
 		can_engage_low = false;
 		if (cur_gear < 6) { if (Mathf.Abs(move_rpm*1.5f*gear[5]/gear[cur_gear]) < max_rpm) can_engage_low = true; }
-		else { if (cur_gear == 6 && Mathf.Abs(move_rpm*1.5f) < max_rpm) can_engage_low = true; if (cur_gear == 7 && cur_gear == 7) can_engage_low = true; }
+		else { if (cur_gear == 6 && Mathf.Abs(move_rpm*1.5f) < max_rpm) can_engage_low = true; if (cur_gear == 7) can_engage_low = true; }
 		
 		if (cur_gear == 6) {
 			reverse_left.enabled = true;
@@ -628,17 +600,17 @@ public class Vehicle_Control : MonoBehaviour {
 			if (car_id == 5) {
 				wheel_rl2.power = 0;
 				wheel_rr2.power = 0;
-				wheel_rl2.brake = 1f*brake*Mathf.Pow(cur_rpm/max_rpm,2);
-				wheel_rr2.brake = 1f*brake*Mathf.Pow(cur_rpm/max_rpm,2);
+				wheel_rl2.brake = brake*Mathf.Pow(cur_rpm/max_rpm,2);
+				wheel_rr2.brake = brake*Mathf.Pow(cur_rpm/max_rpm,2);
 			}
 			wheel_rl.power = 0;
 			wheel_rr.power = 0;
 			wheel_fl.power = 0;
 			wheel_fr.power = 0;
-			wheel_rl.brake = 1f*brake*Mathf.Pow(cur_rpm/max_rpm,2);
-			wheel_rr.brake = 1f*brake*Mathf.Pow(cur_rpm/max_rpm,2);
-			wheel_fl.brake = 1f*brake*Mathf.Pow(cur_rpm/max_rpm,2);
-			wheel_fr.brake = 1f*brake*Mathf.Pow(cur_rpm/max_rpm,2);
+			wheel_rl.brake = brake*Mathf.Pow(cur_rpm/max_rpm,2);
+			wheel_rr.brake = brake*Mathf.Pow(cur_rpm/max_rpm,2);
+			wheel_fl.brake = brake*Mathf.Pow(cur_rpm/max_rpm,2);
+			wheel_fr.brake = brake*Mathf.Pow(cur_rpm/max_rpm,2);
 		}
 		
 		if (cur_rpm > 10000) cur_rpm = 10000;
@@ -812,15 +784,15 @@ public class Vehicle_Control : MonoBehaviour {
 		
 		if (car.localEulerAngles.x < 180) {
 			float cam_rotx = Camera.main.transform.localEulerAngles.x - car.localEulerAngles.x/3;
-			Vector3 test10 = (Camera.main.transform.localEulerAngles);
-			test10.x = cam_rotx;
-			Camera.main.transform.localEulerAngles = test10;
+			Vector3 camera_angles = Camera.main.transform.localEulerAngles;
+			camera_angles.x = cam_rotx;
+			Camera.main.transform.localEulerAngles = camera_angles;
 		}
 		else {
 			float cam_rotx = Camera.main.transform.localEulerAngles.x - (car.localEulerAngles.x - 360)/10;
-			Vector3 test11 = (Camera.main.transform.localEulerAngles);
-			test11.x = cam_rotx;
-			Camera.main.transform.localEulerAngles = test11;
+			Vector3 camera_angles = Camera.main.transform.localEulerAngles;
+			camera_angles.x = cam_rotx;
+			Camera.main.transform.localEulerAngles = camera_angles;
 		}
 		
 		Camera.main.transform.localPosition = new Vector3(0, cam_height, 0);
@@ -828,67 +800,67 @@ public class Vehicle_Control : MonoBehaviour {
 		
 		cam_pos = Camera.main.transform.localPosition;
 		
-		Vector3 test12 = (car.GetComponent<Rigidbody>().velocity - last_velocity)/0.01f;
+		Vector3 velocity_change = (car.GetComponent<Rigidbody>().velocity - last_velocity)/0.01f;
 		acceleration /= 1.02f;
-		acceleration -= test12;
+		acceleration -= velocity_change;
 		last_velocity = GetComponent<Rigidbody>().velocity;
 		
 		Camera.main.transform.localPosition = cam_pos;
 		Camera.main.transform.position += acceleration/1000;
 
 		
-		float alp_wall = new float();
+		float alp_wall;
 
 			if (car.position.z < 300) {
 				alp_wall = (300 - car.position.z)/250;
-				Color test14 = (wall1.color);
-				test14.a = alp_wall;
-				wall1.color = test14;
+				Color color = wall1.color;
+				color.a = alp_wall;
+				wall1.color = color;
 			}
 			else {
 				alp_wall = 0;
-				Color test15 = (wall1.color);
-				test15.a = alp_wall;
-				wall1.color = test15;
+				Color color = wall1.color;
+				color.a = alp_wall;
+				wall1.color = color;
 			}
 			
 			if (car.position.x > -300) {
 				alp_wall = (car.position.x + 300)/250;
-				Color test16 = (wall2.color);
-				test16.a = alp_wall;
-				wall2.color = test16;
+				Color color = wall2.color;
+				color.a = alp_wall;
+				wall2.color = color;
 			}
 			else {
 				alp_wall = 0;
-				Color test17 = (wall2.color);
-				test17.a = alp_wall;
-				wall2.color = test17;
+				Color color = wall2.color;
+				color.a = alp_wall;
+				wall2.color = color;
 			}
 			
 			if (car.position.z > 4680) {
 				alp_wall = (car.position.z - 4680)/250;
-				Color test18 = (wall3.color);
-				test18.a = alp_wall;
-				wall3.color = test18;
+				Color color = wall3.color;
+				color.a = alp_wall;
+				wall3.color = color;
 			}
 			else {
 				alp_wall = 0;
-				Color test19 = (wall3.color);
-				test19.a = alp_wall;
-				wall3.color = test19;
+				Color color = wall3.color;
+				color.a = alp_wall;
+				wall3.color = color;
 			}
 			
 			if (car.position.x < -2520) {
 				alp_wall = (-car.position.x - 2520)/250;
-				Color test20 = (wall4.color);
-				test20.a = alp_wall;
-				wall4.color = test20;
+				Color color = wall4.color;
+				color.a = alp_wall;
+				wall4.color = color;
 			}
 			else {
 				alp_wall = 0;
-				Color test21 = (wall4.color);
-				test21.a = alp_wall;
-				wall4.color = test21;
+				Color color = wall4.color;
+				color.a = alp_wall;
+				wall4.color = color;
 			}
 	}
 	
