@@ -17,57 +17,46 @@ public class Checkpoint : UnityEngine.MonoBehaviour
   public static int[] target_time = new int[] { 120, 210, 120, 180, 180, 240, 120, 270, 150, 180, 165, 220, 220, 120, 180, 105, 85, 190, 270, 345 };
   public virtual void OnTriggerEnter(UnityEngine.Collider hit)
   {
-    bool aa = true;
-    UnityEngine.GameObject[] a;
-    UnityEngine.GameObject ua;
-    if (((bool)(hit.tag.Equals((Boo.Lang.Runtime.RuntimeServices.op_Addition("check", (object)cur_checkpoint)))))) {
+    if (hit.tag.Equals(Boo.Lang.Runtime.RuntimeServices.op_Addition("check", cur_checkpoint))) {
       reset = hit.transform.position;
-      reset.y = (reset.y + 3);
+      reset.y = reset.y + 3;
       cur_checkpoint++;
       show_arrow = false;
-      a = UnityEngine.GameObject.FindGameObjectsWithTag(Boo.Lang.Runtime.RuntimeServices.op_Addition("check", (object)cur_checkpoint));
-      int n = 0;
-      UnityEngine.GameObject[] o = a;
-      int p;
-      for (p = o.Length; n < p; n++) {
-        if (!(o[n].transform.position.y <= 0))
+      UnityEngine.GameObject[] checkpoints = UnityEngine.GameObject.FindGameObjectsWithTag(Boo.Lang.Runtime.RuntimeServices.op_Addition("check", cur_checkpoint));
+      for (int n = 0; n < checkpoints.Length; n++) {
+        if (!(checkpoints[n].transform.position.y <= 0))
           {
-            cur_check = o[n].transform;
-            show_arrow = aa;
+            cur_check = checkpoints[n].transform;
+            show_arrow = true;
           }
       }
-      if (((show_arrow == aa && cur_checkpoint != 1 && MenuManager.sound_state == aa))) checkpoint_sound.Play();
-      int q;
-      UnityEngine.Vector3 r;
-      if ((!show_arrow && Lockers.cur_race > -1))
+      if (show_arrow && cur_checkpoint != 1 && MenuManager.sound_state) checkpoint_sound.Play();
+      if (!show_arrow && Lockers.cur_race > -1)
       {
         Global.race_complete = true;
         Lockers.complete_time = UnityScript.Lang.UnityBuiltins.parseInt(Global.level_time);
         Lockers.complete_target = target_time[Lockers.cur_race];
         Lockers.complete_base_money = level_money[Lockers.cur_race];
-        Lockers.complete_time_bonus = ((Lockers.complete_target - Lockers.complete_time) * Lockers.complete_base_money / Lockers.complete_target);
-        if ((-Lockers.complete_time_bonus > Lockers.complete_base_money))
+        Lockers.complete_time_bonus = (Lockers.complete_target - Lockers.complete_time) * Lockers.complete_base_money / Lockers.complete_target;
+        if (-Lockers.complete_time_bonus > Lockers.complete_base_money)
         {
           Lockers.complete_time_bonus = -Lockers.complete_base_money;
         }
         Lockers.complete_clean_bonus = (int)(Lockers.complete_clean_bonus * level_money[Lockers.cur_race] / 50f);
-        if ((Lockers.complete_clean_bonus < 0))
+        if (Lockers.complete_clean_bonus < 0)
         {
           Lockers.complete_clean_bonus = 0;
         }
-        Lockers.complete_total = (Lockers.complete_base_money + Lockers.complete_time_bonus + Lockers.complete_clean_bonus);
+        Lockers.complete_total = Lockers.complete_base_money + Lockers.complete_time_bonus + Lockers.complete_clean_bonus;
         MenuManager.money += Lockers.complete_total;
         MenuManager.save_set();
-        Global.time = UnityScript.Lang.UnityBuiltins.parseInt((Global.level_time * 1000));
+        Global.time = UnityScript.Lang.UnityBuiltins.parseInt(Global.level_time * 1000);
         Global.google = Global.cur_level;
-        MenuManager.completed_levels[(Global.cur_level - 1)] = 1;
+        MenuManager.completed_levels[Global.cur_level - 1] = 1;
         MenuManager.save_set();
-        q = -10000;
-        r = Lockers.cur_race_trans.position;
-        float t;
-        r.y = t = q;
-        UnityEngine.Vector3 u;
-        Lockers.cur_race_trans.position = u = r;
+        UnityEngine.Vector3 position = Lockers.cur_race_trans.position;
+        position.y = -10000;
+        Lockers.cur_race_trans.position = position;
         Lockers.cur_race = -1;
         AdBuddizBinding.ShowAd();
       }
@@ -80,22 +69,18 @@ public class Checkpoint : UnityEngine.MonoBehaviour
   }
   public virtual void Update()
   {
-    (direction_arrow.GetChild(0)).GetComponent<UnityEngine.Renderer >().enabled = show_arrow;
-    UnityEngine.GameObject[] a;
-    UnityEngine.GameObject ua;
-    if ((cur_check != (null)))
+    direction_arrow.GetChild(0).GetComponent<UnityEngine.Renderer>().enabled = show_arrow;
+    if (cur_check != null)
     {
       direction_arrow.LookAt(cur_check);
     }
     else
     {
-      a = UnityEngine.GameObject.FindGameObjectsWithTag(Boo.Lang.Runtime.RuntimeServices.op_Addition("check", (object)cur_checkpoint));
-      int n = 0;
-      UnityEngine.GameObject[] o = a;
-      for (int p = o.Length; n < p; n++) {
-        if (!(o[n].transform.position.y <= 0))
+      UnityEngine.GameObject[] checkpoints = UnityEngine.GameObject.FindGameObjectsWithTag(Boo.Lang.Runtime.RuntimeServices.op_Addition("check", cur_checkpoint));
+      for (int n = 0; n < checkpoints.Length; n++) {
+        if (!(checkpoints[n].transform.position.y <= 0))
           {
-            cur_check = o[n].transform;
+            cur_check = checkpoints[n].transform;
           }
       }
     }
