@@ -44,7 +44,7 @@ public class FrameRateCounter : MonoBehaviour
 		frames++;
 		if (!(timeleft > 0f))
 		{
-			GetComponent<GUIText>().text = RuntimeServices.op_Addition(string.Empty, (accum / (float)frames).ToString("f2"));
+			GetComponent<GUIText>().text = RuntimeServices.op_Addition(string.Empty, (accum / frames).ToString("f2"));
 			timeleft = updateInterval;
 			accum = 0f;
 			frames = 0;

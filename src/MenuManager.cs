@@ -766,7 +766,6 @@ void OnGUI(){
 		
 	ui_money.text = "$" + money;
 		
-	bool bool1=true;	
 	if (Input.acceleration.y>0.6f){
 	Vehicle_Control.rotat=-1;
 	Screen.orientation = ScreenOrientation.LandscapeRight;
@@ -782,7 +781,7 @@ void OnGUI(){
 	
 	int maxupgrades=0;
 	for (int i=0;i<5;i++)
-	if ((power_upgrades[i,2]==bool1)&&(lift_upgrades[i,2]==bool1)&&(tire_upgrades[i,2]==bool1)) maxupgrades++;
+	if (power_upgrades[i,2]&&lift_upgrades[i,2]&&tire_upgrades[i,2]) maxupgrades++;
 	if ((achiev[5]==0)&&(maxupgrades>=1)){
 		achiev[5]=1;
 		save_set();
