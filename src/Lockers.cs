@@ -582,7 +582,7 @@ public class Lockers : MonoBehaviour {
 		Vehicle_Control.car.eulerAngles = new Vector3(0,0,0);
 	}
 	public void Update (){
-		string a;
+		string time_text;
 		int minutes;
 		int seconds;
 		Vector3 pos;
@@ -599,23 +599,23 @@ public class Lockers : MonoBehaviour {
 			pos.y = 0;
 			race_compl.localPosition = pos;
 			Time.timeScale=0;
-			a = string.Empty;
+			time_text = string.Empty;
 			minutes = complete_time;
 			seconds = minutes % 60;
 			minutes /= 60;
 			if(seconds<10)
-				a = minutes + ":0" + seconds;
+				time_text = minutes + ":0" + seconds;
 			else
-				a = minutes + ":" + seconds;
-			ui_complete_time.text = a;
+				time_text = minutes + ":" + seconds;
+			ui_complete_time.text = time_text;
 			minutes = complete_target;
 			seconds = minutes % 60;
 			minutes /= 60;
 			if(seconds<10)
-				a = minutes + ":0" + seconds;
+				time_text = minutes + ":0" + seconds;
 			else
-				a = minutes + ":" + seconds;
-			ui_complete_target_time.text = a;
+				time_text = minutes + ":" + seconds;
+			ui_complete_target_time.text = time_text;
 			ui_complete_base_money.text = "+$" + complete_base_money;
 			if(complete_time_bonus>=0){
 				ui_complete_time_bonus.text = "+$" + complete_time_bonus;
@@ -628,16 +628,16 @@ public class Lockers : MonoBehaviour {
 			ui_complete_total.text = "$" + complete_total;
 		}
 		if(Checkpoint.show_arrow&&Time.timeScale==1){
-			a = string.Empty;
+			time_text = string.Empty;
 			minutes = (int)Global.level_time;
 			seconds = minutes % 60;
 			minutes /= 60;
 			if(seconds<10)
-				a = ":0" + seconds;
+				time_text = ":0" + seconds;
 			else
-				a = ":" + seconds;
-			a = minutes + a;
-			ui_time.text = a;
+				time_text = ":" + seconds;
+			time_text = minutes + time_text;
+			ui_time.text = time_text;
 			ui_time.fontSize = (int)(0.1f*Screen.height);
 		}else
 			ui_time.text = string.Empty;
