@@ -201,7 +201,7 @@ public class Wheel_Collider : MonoBehaviour
 			Physics.Raycast(transform.position, transform.TransformDirection(0, -cos, hit_sin), out hit, radius);
 			Vector3 local_hit = transform.InverseTransformPoint(hit.point);
 			localPosition = transform.localPosition;
-			localPosition.y = transform.localPosition.y + (local_hit.y + Mathf.Sqrt(radius * radius - local_hit.z * local_hit.z));
+			localPosition.y += local_hit.y + Mathf.Sqrt(radius * radius - local_hit.z * local_hit.z);
 			transform.localPosition = localPosition;
 		}
 		// suspension_state is how far the wheel sits below suspension_start. It is clamped to
